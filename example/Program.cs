@@ -43,11 +43,9 @@ public static class Program
                     break;
                 default:
                     var script = Script();
-                    // Only the garage arrows are ever disabled, and a disabled button takes no click.
-                    var arrow = script is MainMenuScript menu && words[0] == "changeitem" ? (words[1] == "nextitem" ? menu.StoreNextBtn : menu.StorePreBtn) : null;
-                    if (arrow != null && !arrow.GetComponent<Button>().interactable) throw new InvalidOperationException(arrow.name + " is disabled");
                     var button = script.GetType().GetMethod(words[0]) ?? throw new MissingMethodException("no button " + words[0]);
                     object arg = words.Length < 2 ? null : int.TryParse(words[1], out var number) ? number : words[1];
+                    if (Blocked(script as MainMenuScript, words[0], arg)) throw new InvalidOperationException("that button is disabled or locked");
                     button.Invoke(script, button.GetParameters().Length == 0 ? null : new[] { arg });
                     break;
             }
@@ -59,6 +57,15 @@ public static class Program
         PlayerLoop.Frame();
         return State();
     }
+
+    // What the event system does: a disabled garage arrow takes no click, and a lock covers its
+    // level's button.
+    static bool Blocked(MainMenuScript menu, string method, object arg) => menu != null && method switch
+    {
+        "changeitem" => !(arg as string == "nextitem" ? menu.StoreNextBtn : menu.StorePreBtn).GetComponent<Button>().interactable,
+        "SetLevelNo" => menu.LevelLocks[(int)arg - 1].activeSelf,
+        _ => false
+    };
 
     static MonoBehaviour Script() => (MonoBehaviour)Object.FindObjectOfType<MainMenuScript>() ?? Object.FindObjectOfType<Gamemanager>();
 

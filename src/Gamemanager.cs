@@ -44,7 +44,8 @@ public class Gamemanager : MonoBehaviour
     {
         if(BikeAnimation.OnceOver)
         {
-            // While OnceOver stays true, this schedules another Complete every frame.
+            // Cleared here, so one crash schedules one Complete.
+            BikeAnimation.OnceOver = false;
             Invoke("Complete",3f);
         }
         // Refreshed every frame so coin pickups appear immediately.
@@ -80,6 +81,8 @@ public class Gamemanager : MonoBehaviour
     {
         // Needs the next build index to exist in build settings.
         StartCoroutine(loading(Application.loadedLevel + 1));
+        // MissionComplete unlocks by SelectedLevel, so it must follow the level loaded.
+        PlayerPrefs.SetInt("SelectedLevel", Application.loadedLevel + 1);
     }
 
     public void restart()
