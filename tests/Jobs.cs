@@ -9,7 +9,7 @@ using Object = UnityEngine.Object;
 // The engine stand-in is one static world, so the tests take turns.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Each job of shared/JOBS.md through the start's scenes and frames, on a saved progress of its own.
+// The game played through the start's scenes and frames, each test on a saved progress of its own.
 public class Jobs : IDisposable
 {
     readonly StringWriter log = new StringWriter();
